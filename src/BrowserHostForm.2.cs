@@ -1,0 +1,84 @@
+using Microsoft.Web.WebView2.Core;
+using System;
+using Sunny.UI;
+
+namespace Obsalin
+{
+    public partial class BrowserHostForm : FrmWithCallBack
+    {
+        private void RefreshControlStates()
+        {
+            UIButton uIButton = BtnContinue;
+            bool visible = false;
+            uIButton.Visible = visible;
+            if (Session.LastProcess == Module1.SERT("", 2032586002))
+            {
+                UIComboBox uIComboBox = Category;
+                uIComboBox.Enabled = false;
+                UITextBox limitResults = LimitResults;
+                limitResults.Enabled = false;
+                UIComboTreeView saveToList = SaveToList;
+                saveToList.Enabled = false;
+                UIButton btnOtherOptions = BtnOtherOptions;
+                btnOtherOptions.Enabled = false;
+                UIButton uIButton2 = BtnActions;
+                uIButton2.Enabled = false;
+                Progres.Visible = true;
+                BtnExportToExcel.Visible = false;
+                Session.IsProcessing = true;
+                Session.IsStopScroll = true;
+                BtnProses.Text = BaseConfig<ButtonTexts>.Current.Stop;
+                UIButton btnProses = BtnProses;
+                btnProses.Enabled = true;
+                timerSaveSetting.Enabled = true;
+                timerSaveToDb.Enabled = true;
+                GetDetail();
+            }
+        }
+
+        private void HideWaitingIndicator()
+        {
+            TimerWaiting.Stop();
+            Waiting.Visible = false;
+        }
+
+        private void ApplyFilterUrls()
+        {
+            if (!string.IsNullOrEmpty(Session.Cfg.FilterUrls))
+            {
+                string separator = Module1.SERT("斮", 1638098386);
+                var urls = Session.Cfg.FilterUrls.Split(separator, StringSplitOptions.None);
+                Browser.InitFilterUrl(urls, CoreWebView2WebResourceContext.All);
+            }
+        }
+
+        private void ShowIdleControls()
+        {
+            Session.IsStopScroll = true;
+            Session.IsProcessing = false;
+            Category.Enabled = true;
+            LimitResults.Enabled = true;
+            SaveToList.Enabled = true;
+            BtnAddList.Enabled = true;
+            BtnRefreshList.Enabled = true;
+            BtnOtherOptions.Enabled = true;
+            BtnActions.Enabled = true;
+            BtnProses.Text = BaseConfig<ButtonTexts>.Current.Start;
+            UIButton btnProses = BtnProses;
+            bool enabled = true;
+            btnProses.Enabled = enabled;
+            Progres.Visible = false;
+            UIButton uiButton = BtnExportToExcel;
+            uiButton.Visible = Result.Datas.Count > 0;
+            timerSaveSetting.Enabled = false;
+            timerSaveToDb.Enabled = false;
+            Session.LastUpdate = DateTime.Now;
+            SaveSession(false);
+        }
+
+        private void IncrementProgress()
+        {
+            Progres.Value += 1;
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using Obsalin.Shared;
+using Serenity.Services;
+using System;
+using System.Threading;
+using System.Windows.Forms;
+using Sunny.UI;
+using WebView2.DevTools.Dom;
+using AttributeExtensions = AngleSharp.Dom.AttributeExtensions;
+
+namespace Obsalin
+{
+    public partial class BrowserHostForm : FrmWithCallBack
+    {
+        private async void MnClearCache_Click(object sender, EventArgs e)
+        {
+            var confirmed = ShowAskDialog(Module1.SERT("ฺตผธซ๙บธบฑผ", 1347358329), Settings.Language.AreYouSureYouWantToContinue);
+            
+            if (confirmed)
+            {
+                var pageUrl = await WebView2Helper.ClearCache(Browser.WebView);
+                if (!string.IsNullOrEmpty(pageUrl))
+                {
+                    UIMessageTip.ShowOk(BaseConfig<ButtonTexts>.Current.Successfully);
+                    await Browser.NavigateAndWaitAsync(pageUrl);
+                }
+            }
+        }
+
+        private async void OnBrowserReady()
+        {
+            try
+            {
+                Invoke(new Action(async ()=>
+                {
+                    var doc = await Browser.WebView.CoreWebView2.GetDocumentElementAsync();
+                    var src = await doc.OuterHTMLAsync();
+
+                    AddLog(src);
+                }));
+            }
+            catch (Exception lastError)
+            {
+                AddLog("Error in Ready " + lastError.Message, Module1.SERT("壣壔壔壉壔", 1914001574));
+            }
+        }
+
+        async void OnDriverInitiated()
+        {
+            var step = 0;
+            try
+            {
+                Invoke(new Action(async()=>
+                {
+                    while (++step < 10)
+                    {
+                        Thread.Sleep(1000);
+                        AddLog("Try to get page " + step);
+                        var doc = await Browser.WebView.CoreWebView2.GetDocumentElementAsync();
+                        var src = await doc.OuterHTMLAsync();
+ 
+                        if(!string.IsNullOrEmpty(src))
+                            break;
+                        
+                    }
+                    
+
+                }));
+            }
+            catch (Exception lastError)
+            {
+                AddLog(string.Format("指纹浏览器初始化出错 {0} {1}", step, lastError.Message), Module1.SERT("\uECBC\uEC8B\uEC8B\uEC96\uEC8B", 476179705));
+            }
+        }
+
+        public void SaveSession(bool SaveData = false)
+        {
+            var pageIndex = 0;
+            try
+            {
+            }
+            catch (Exception lastError)
+            {
+                AddLog(pageIndex + " :SaveSession " + lastError.Message, "ERROR");
+            }
+        }
+
+        public void SaveToMyObsaLin()
+        {
+            var leadIndex = 0;
+            try
+            {
+            }
+            catch (Exception lastError)
+            {
+                AddLog(leadIndex + " :SaveToMyObsaLin " + lastError.Message, "ERROR");
+            }
+        }
+    }
+}
