@@ -43,6 +43,13 @@ namespace Obsalin
 
         public bool IsStopScroll { get; set; }
 
+        /// <summary>
+        ///     The saved run was still in progress
+        /// </summary>
+        public bool IsLastSessionNotCompleted { get; set; }
+
+        public bool IsContinue { get; set; }
+
         public AppSettings Cfg { get; set; }
 
         public List<LeadTarget> Targets { get; set; }

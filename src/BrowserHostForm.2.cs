@@ -40,6 +40,7 @@ namespace Obsalin
         {
             TimerWaiting.Stop();
             Waiting.Visible = false;
+            MainContainer.Panel2Collapsed = false;
         }
 
         private void ApplyFilterUrls()

@@ -2,7 +2,6 @@
 using Mapster;
 using Microsoft.Web.WebView2.WinForms;
 using Newtonsoft.Json;
-using Serenity;
 using Sunny.UI;
 using System;
 using System.Linq;
@@ -280,7 +279,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                     i = 19;
                     Session.Targets.RemoveAll(t => t?.ExtId == dt.ExtId);
 
-                    if (Extensions.IsNullOrEmpty(dt.IdExt) == false)
+                    if (Extensions.IsNullOrEmpty(dt.ExtId) == false)
                     {
                         dt.Tool = ToolCode;
                         Result.AddData(dt);
@@ -314,6 +313,8 @@ public partial class BrowserHostForm : FrmWithCallBack
             SaveSession(false);
 
             i = 24;
+            // StopScrape stopped the timers: the leads not yet sent still go to the lists meanwhile
+            timerSaveToDb.Enabled = true;
             var delayRetry = 10000;
             var totalRetry = 0;
             while (totalRetry < delayRetry / 100 && Result.Datas.Count(x => x.Progres < 2) > 0)
@@ -324,7 +325,7 @@ public partial class BrowserHostForm : FrmWithCallBack
 
             i = 25;
             Browser.WebView.CoreWebView2.Navigate(url);
-            var completeMsg = Sunny.UI.BaseConfig<ButtonTexts>.Current.Completed.Replace("", ToolName);
+            var completeMsg = Sunny.UI.BaseConfig<ButtonTexts>.Current.Completed;
             AddLog(completeMsg, "\uEAA2\uEA85\uEA8D\uEA84", true);
             ShowSuccessDialog(completeMsg, false);
         }

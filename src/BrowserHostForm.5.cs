@@ -1,11 +1,10 @@
 using Obsalin.Shared;
-using Serenity.Services;
 using System;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Sunny.UI;
 using WebView2.DevTools.Dom;
-using AttributeExtensions = AngleSharp.Dom.AttributeExtensions;
 
 namespace Obsalin
 {
@@ -62,7 +61,11 @@ namespace Obsalin
                             break;
                         
                     }
-                    
+
+                    // The page is there: a run whose list is read goes on with the details, a run in progress with the list
+                    Driver = Browser.Driver;
+                    if (Session.IsStopScroll) RefreshControlStates();
+                    else if (Session.IsProcessing) ScrollAndNextPage();
 
                 }));
             }
@@ -77,6 +80,11 @@ namespace Obsalin
             var pageIndex = 0;
             try
             {
+                pageIndex = 1;
+                if (SaveData) Session.SetData(Result.Datas, Log.Datas);
+                pageIndex = 2;
+                Session.IsLastSessionNotCompleted = Session.IsProcessing;
+                DashboardConfig.SaveSettingByAccount(Session, Account.Id);
             }
             catch (Exception lastError)
             {
@@ -89,6 +97,27 @@ namespace Obsalin
             var leadIndex = 0;
             try
             {
+                // Runs on the timer's thread: a copy of the results, and each list waited on in turn
+                foreach (var lead in Result.Datas.ToList().Where(x => x.Progres < 2))
+                {
+                    leadIndex++;
+                    if (Session.Cfg.IsSaveOnlyHasPhone && string.IsNullOrEmpty(lead.Phone))
+                    {
+                        Session.JmlIgnored++;
+                    }
+                    else
+                    {
+                        // A group node of SaveToList carries no list id
+                        foreach (var listId in Session.ListIds.Where(id => !string.IsNullOrEmpty(id)))
+                        {
+                            var res = Hk.SaveLead(listId, lead).Result;
+                            if (res.Success is false) return;
+                            if (res.Data == "update") Session.JmlUpdate++;
+                            else Session.JmlInsert++;
+                        }
+                    }
+                    lead.Progres = 2;
+                }
             }
             catch (Exception lastError)
             {

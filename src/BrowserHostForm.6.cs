@@ -2,12 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Microsoft.Web.WebView2.Core.DevToolsProtocolExtension.DOM;
-using Microsoft.Web.WebView2.Core.Raw;
-using Obsalin.Helper;
-using Obsalin.Repository;
-using Obsalin.Shared.Service;
-using Obsalin.WebView2TabForm;
 using Sunny.UI;
 using WebView2.DevTools.Dom;
 

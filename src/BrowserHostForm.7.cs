@@ -101,6 +101,8 @@ namespace Obsalin
 				if(res1.Success is false) return;
 				var myStockLists = res1.Data;
 				var lists = new List<string>{ };
+				// Start and SetupForm both fill the tree: each fill replaces the last one
+				SaveToList.Nodes.Clear();
 				foreach (var i in res.Data)
 				{
 					var node = new TreeNode
@@ -123,7 +125,7 @@ namespace Obsalin
 
 					}
 
-					treeListBox.Nodes.Add(node);
+					SaveToList.Nodes.Add(node);
 				}
 			}
 			catch (Exception e)
@@ -137,17 +139,14 @@ namespace Obsalin
 		{
 			try
 			{
+				Account = account;
+				FrmMenu = frmMenu;
 				var res = await Hk.GetExtractorCode();
 				if(res.Success is false) return;
 				foreach (var item in res.Data)
 				{
-					sairplanBox2.ButtonsItems.Add(item.Extractorname);
+					Category.Items.Add(item.Extractorname);
 				}
-				Account = account;
-			 	var appSession = (AppSession)frmMenu.AppSession;
-				var frmComHk = (FrmComHk)appSession.GetValue(Module1.SERT("rLpWmnj9jsYkJDNE/BU8mrPm8Vt7FtIOKx9N4+L8OCscz0XOpntr6Yl7eA711nKSqC4t95TtRy4odYnyrI4Thg==", 915), token);
-				Pluginsetting = frmComHk.Pluginsetting;
-				dropDown1.FillDataTable(Pluginsetting.ClientNo, ssecCode);
 				await SetDataList();
 			
 			}

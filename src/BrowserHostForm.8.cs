@@ -1,16 +1,13 @@
 using AngleSharp.Html.Parser;
-using ComBak;
 using Microsoft.Web.WebView2.Core;
-using Microsoft.Web.WebView2.DevTools.Dom;
+using WebView2.DevTools.Dom;
 using Sunny.UI;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
-using Z.Linq;
 using System.Timers;
-using Microsoft.Web.WebView2.DevToolsProtocolExtension;
 using System.Text.Json;
 using TimerEx = System.Timers.Timer;
 
@@ -86,6 +83,32 @@ namespace Obsalin
             SetupForm(account, frmMenu);
         }
 
+        /// <summary>
+        /// Loads the account's session, puts the log and result grids into their tabs, wires the
+        /// save timers, then sets up the browser that Start initialises.
+        /// </summary>
+        private void BrowserHostForm_Shown(object sender, EventArgs e)
+        {
+            Session = DashboardConfig.LoadSettingByAccount(Account.Id);
+            Log = new AxLog();
+            TabLogs.Controls.Add(Log);
+            Result = new AxScrape(Session);
+            Result.ExportFinish += new Action(frmExportToExcel_OnCompleted);
+            Result.OpenUrlOnDoubleClick += new EventHandler<string>(OnResultOpenUrl);
+            TabResult.Controls.Add(Result);
+            // The session is written on the UI thread; the leads go to the lists from the pool
+            timerSaveSetting.SynchronizingObject = this;
+            timerSaveSetting.Elapsed += (s, a) => SaveSession(true);
+            timerSaveToDb.Elapsed += OnTimerSaveToDb;
+            TranslateForm();
+            SetupBrowser();
+        }
+
+        private void BrowserHostForm_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            Stop();
+        }
+
         private void BtnProses_Click(object sender, EventArgs e)
         {
             if (Session.IsProcessing == false)
@@ -112,6 +135,8 @@ namespace Obsalin
 
                     Result?.Stop();
                     Result = new AxScrape(Session);
+                    TabResult.Controls.Clear();
+                    TabResult.Controls.Add(Result);
                     Result.ExportFinish += new Action(frmExportToExcel_OnCompleted);
                     Result.OpenUrlOnDoubleClick += new EventHandler<string>(OnResultOpenUrl);
                     Result.LoadFromDb();
@@ -126,6 +151,17 @@ namespace Obsalin
         private void BtnExportToExcel_Click(object sender, EventArgs e)
         {
             Result.ExportData();
+        }
+
+        private void frmExportToExcel_OnCompleted()
+        {
+            ShowSuccessDialog(ButtonTexts.Current.ExportCompleted + " " + Result.ExportFile);
+        }
+
+        private void BtnRefreshList_Click(object sender, EventArgs e)
+        {
+            SaveToList.Nodes.Clear();
+            SetDataList(true);
         }
 
         private void BtnActions_Click(object sender, EventArgs e)
@@ -172,10 +208,12 @@ namespace Obsalin
         {
             Invoke(new Action(() =>
             {
+                if (Waiting.Value < 100) Waiting.Value += 1;
                 if (Waiting.Value >= 100)
                 {
                     Waiting.Value = 0;
                     TimerWaiting.Stop();
+                    HideWaitingIndicator();
                 }
             }));
         }
@@ -189,11 +227,19 @@ namespace Obsalin
                     Session = DashboardConfig.LoadSettingByAccount(Account.Id);
                     Session.IsDebug = Debugger.IsAttached;
 
-                    IsLoadImages.Checked = Session.IsLoadImages;
-                    if (Session.CategoryCode != "") Category.SelectedValue = Session.CategoryCode;
+                    IsLoadImages.Checked = Session.IsLoadImage;
+                    if (Session.Category != "") Category.SelectedValue = Session.Category;
                     IsDebug.Checked = Session.IsDebug;
                     LimitResults.Text = Session.TargetLimit.ToString();
                     Invalidate();
+
+                    // The grids hold the session just loaded, so that each save writes what they show
+                    Result.Datas = Session.Results;
+                    Log.Datas = Session.Logs;
+                    Result.AdaPerubahan = Log.AdaPerubahan = true;
+                    ApplyFilterUrls();
+                    IsLastSessionNotCompleted = Session.IsLastSessionNotCompleted;
+                    RunScrapeAsync();
                 }));
             }
             catch
@@ -276,7 +322,8 @@ namespace Obsalin
                 if (BtnProses.InvokeRequired) BtnProses.Invoke(new Action(() => BtnProses.Text = ButtonTexts.Current.Start));
                 else BtnProses.Text = ButtonTexts.Current.Start;
 
-                MainContainer.Panel1Collapsed = false;
+                MainContainer.Panel2Collapsed = false;
+                ShowIdleControls();
             }));
         }
 

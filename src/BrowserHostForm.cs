@@ -1,7 +1,6 @@
 using AngleSharp.Html.Parser;
 using Obsalin;
 using Obsalin.Shared;
-using Serenity;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -13,6 +12,8 @@ using Microsoft.CSharp.RuntimeBinder;
 using Sunny.UI;
 using WebView2.DevTools.Dom;
 using Task = System.Threading.Tasks.Task;
+
+namespace Obsalin;
 
 
 public partial class BrowserHostForm : FrmWithCallBack
@@ -91,6 +92,8 @@ public partial class BrowserHostForm : FrmWithCallBack
             
             step = 6;
             await Browser.InitDriver();
+            // The run is on: the button, now Stop, takes clicks again
+            BtnProses.Enabled = true;
 
         }
         catch (Exception ex)
