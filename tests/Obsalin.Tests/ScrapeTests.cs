@@ -1,0 +1,93 @@
+using Newtonsoft.Json.Linq;
+using Microsoft.Web.WebView2.WinForms;
+using Obsalin;
+using Obsalin.Libs;
+using Sunny.UI;
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using WebView2.DevTools.Dom;
+using Xunit;
+using static Obsalin.Tests.Ui;
+
+namespace Obsalin.Tests
+{
+    public class ScrapeTests
+    {
+        static readonly AppSettings Quick = new AppSettings { IntervalListMax = 1, IntervalNextPageMax = 1, IntervalDetailMax = 1 };
+
+        [Fact]
+        public void PluginMadeAsTheHostMakesItShowsItsWorkWindowUnderItsName()
+        {
+            var plugin = Run(() => new AppPlugin(new Account { Id = "42", Code = "ACME" }, new Host.FrmMenu()));
+            FrmTemplate window = plugin.PluginForm();
+            Assert.Contains(plugin.FrmPlugin, window.Controls.Cast<Control>());
+            Assert.StartsWith("ACME", plugin.Name());
+            Assert.EndsWith("42", plugin.Name());
+        }
+
+        [Fact]
+        public void StartRunsThroughTheListAndDetailPagesToTheResultsAndTheLists()
+        {
+            using var server = new Server();
+            var plugin = Open(Guid.NewGuid().ToString(), Quick);
+            var form = plugin.FrmPlugin;
+            var proses = Get<UIButton>(form, "BtnProses");
+            UIForm.TestAnswer = true;
+
+            // Without a list checked nothing starts
+            Run(() => proses.PerformClick());
+            Assert.Equal(ButtonTexts.Current.SelectListBeforeStart, UIForm.LastDialog);
+            Assert.False(Get<AppSession>(form, "Session").IsProcessing);
+
+            WaitFor(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Count > 0);
+            Run(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Descendants().First(n => n.Name == "L1").Checked = true);
+            Run(() => proses.PerformClick());
+            WaitFor(() => UIForm.LastDialog == ButtonTexts.Current.Completed, 90);
+
+            var results = Get<AxScrape>(form, "Result").Datas;
+            Assert.Equal(new[] { "Toko Maju Jaya", "Kedai Sentosa", "Bengkel Abadi" }, results.Select(r => r.Name));
+            Assert.Equal("081234567890", results[0].Phone);
+            Assert.Equal("Jl. Sudirman 5 - Bandung", results[1].Address);
+            Assert.Contains(Get<AxLog>(form, "Log").Datas, l => l.Message.StartsWith(ButtonTexts.Current.GetDetail + " ke-3 dari 3"));
+            Assert.Equal(3, JObject.Parse(File.ReadAllText(server.Data))["Leads"]["L1"].Count());
+            Assert.Equal(ButtonTexts.Current.Start, Run(() => proses.Enabled ? proses.Text : ""));
+            Run(() => plugin.PluginForm().Close());
+        }
+
+        [Fact]
+        public async Task ListPhaseFindsTheTargetsOrStopsOnAPageWithoutItems()
+        {
+            var plugin = Open(Guid.NewGuid().ToString());
+            var form = plugin.FrmPlugin;
+            var browser = Get<AxBrowser>(form, "Browser");
+            await Run(() => browser.InitDriver());
+            WaitFor(() => Get<WebView2DevToolsContext>(form, "Driver") != null);
+
+            Assert.Equal(3, (await Run(() => form.GetList())).Count);
+            var session = Get<AppSession>(form, "Session");
+            Assert.Equal(new[] { "Toko Maju Jaya", "Kedai Sentosa", "Bengkel Abadi" }, session.Targets.Select(t => t.Name));
+            Assert.Equal("detail-2.html", session.Targets[1].Url);
+
+            await Run(() => browser.NavigateAndWaitAsync(new Uri(Sample("detail-1.html")).AbsoluteUri));
+            Assert.Empty(await Run(() => form.GetList()));
+            Assert.Equal(ButtonTexts.Current.NoResultStop, Get<AxLog>(form, "Log").Datas.Last().Message);
+            Run(() => plugin.PluginForm().Close());
+        }
+
+        [Fact]
+        public async Task FindElementSafeGivesNullOnAnInvalidSelector()
+        {
+            var driver = await Run(async () =>
+            {
+                var view = new Microsoft.Web.WebView2.WinForms.WebView2();
+                await view.EnsureCoreWebView2Async();
+                return await view.CoreWebView2.CreateDevToolsContextAsync();
+            });
+            Assert.Null(await driver.FindElementSafe("div[", true));
+            Assert.Empty(await driver.FindElementsSafe("div[", true));
+        }
+    }
+}
