@@ -42,7 +42,7 @@ namespace Obsalin
             AllowUserToAddRows = false;
             AutoGenerateColumns = false;
             RowHeadersVisible = false;
-            foreach (var name in new[] { "Name", "Phone", "Address", "City", "Search", "Url" })
+            foreach (var name in new[] { "Name", "Phone", "Address", "City", "Photo", "Search", "Url" })
                 Columns.Add(new DataGridViewTextBoxColumn { Name = name, DataPropertyName = name });
             CellDoubleClick += (s, e) =>
             {

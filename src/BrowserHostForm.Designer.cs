@@ -50,6 +50,8 @@ namespace Obsalin
             // MainContainer
             // 
             this.MainContainer.Dock = DockStyle.Fill;
+            this.MainContainer.Panel1.Controls.Add(this.Waiting);
+            this.MainContainer.Panel1.Controls.Add(this.BtnContinue);
             this.MainContainer.Panel2.Controls.Add(this.Tab1);
             this.MainContainer.Size = new Size(1180, 720);
             this.MainContainer.SplitterDistance = 700;
@@ -67,7 +69,7 @@ namespace Obsalin
                 this.LblCategory, this.Category, this.LblLimitResults, this.LimitResults, this.LblData,
                 this.LblSaveToList, this.SaveToList, this.BtnAddList, this.BtnRefreshList,
                 this.LblOptions, this.IsDebug, this.IsLoadImages, this.BtnOtherOptions, this.BtnActions,
-                this.BtnProses, this.BtnContinue, this.BtnExportToExcel, this.Progres, this.Waiting });
+                this.BtnProses, this.BtnExportToExcel, this.Progres });
             // 
             // Options: Category, LimitResults, SaveToList, IsDebug and IsLoadImages
             // 
@@ -103,7 +105,8 @@ namespace Obsalin
             this.IsLoadImages.Size = new Size(140, 23);
             this.IsLoadImages.CheckedChanged += new System.EventHandler(this.IsLoadImages_CheckedChanged);
             // 
-            // Buttons, progress and the waiting indicator
+            // Buttons and progress; the waiting indicator and BtnContinue stay over the browser,
+            // which fills the window while a wait hides the tabs
             // 
             this.BtnOtherOptions.Location = new Point(10, 290);
             this.BtnOtherOptions.Size = new Size(130, 32);
@@ -113,19 +116,21 @@ namespace Obsalin
             this.BtnProses.Location = new Point(10, 335);
             this.BtnProses.Size = new Size(130, 36);
             this.BtnProses.Click += new System.EventHandler(this.BtnProses_Click);
-            this.BtnContinue.Location = new Point(150, 335);
+            this.BtnContinue.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.BtnContinue.Location = new Point(420, 674);
             this.BtnContinue.Size = new Size(130, 36);
             this.BtnContinue.Visible = false;
             this.BtnContinue.Click += new System.EventHandler(this.BtnContinue_Click);
-            this.BtnExportToExcel.Location = new Point(290, 335);
+            this.BtnExportToExcel.Location = new Point(150, 335);
             this.BtnExportToExcel.Size = new Size(130, 36);
             this.BtnExportToExcel.Visible = false;
             this.BtnExportToExcel.Click += new System.EventHandler(this.BtnExportToExcel_Click);
             this.Progres.Location = new Point(10, 385);
             this.Progres.Size = new Size(410, 20);
             this.Progres.Visible = false;
-            this.Waiting.Location = new Point(10, 415);
-            this.Waiting.Size = new Size(410, 20);
+            this.Waiting.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.Waiting.Location = new Point(10, 682);
+            this.Waiting.Size = new Size(400, 20);
             this.Waiting.Visible = false;
             // 
             // MnActions
