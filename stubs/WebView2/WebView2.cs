@@ -104,11 +104,11 @@ namespace Microsoft.Web.WebView2.Core
         public void AddWebResourceRequestedFilter(string uri, CoreWebView2WebResourceContext resourceContext)
             => Filters.Add(new Regex("^" + Regex.Escape(uri).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase));
 
-        /// <summary>A newer navigation replaces one still loading; a relative URL is taken against the current page.</summary>
+        /// <summary>uri is absolute; a newer navigation replaces one still loading.</summary>
         public void Navigate(string uri)
         {
             var id = ++Navigation;
-            var url = new Uri(new Uri(Source), uri).ToString();
+            var url = new Uri(uri).ToString();
             var args = new CoreWebView2WebResourceRequestedEventArgs { Request = new CoreWebView2WebResourceRequest { Uri = url } };
             if (Filters.Any(f => f.IsMatch(url))) WebResourceRequested?.Invoke(this, args);
             Task.Run(() => args.Response != null ? new StreamReader(args.Response.Content).ReadToEnd() : Load(url))

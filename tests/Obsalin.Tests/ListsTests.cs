@@ -54,7 +54,7 @@ namespace Obsalin.Tests
             {
                 Get<AxScrape>(first.FrmPlugin, "Result").AddData(new Lead { Name = "Toko Lama", ExtId = "lama", Progres = 2 });
                 Get<AxLog>(first.FrmPlugin, "Log").AddData("", "saved line", "Info", false);
-                session.Targets.Add(new LeadTarget("detail-2.html", "Kedai Sentosa", "detail-2.html", "DK-AG", ""));
+                session.Targets.Add(new LeadTarget("detail-2.html", "Kedai Sentosa", Pages + "detail-2.html", "DK-AG", ""));
                 session.IsProcessing = session.IsStopScroll = true;
                 first.FrmPlugin.SaveSession(true);
                 first.PluginForm().Close();
@@ -63,7 +63,7 @@ namespace Obsalin.Tests
             var saved = DashboardConfig.LoadSettingByAccount(account);
             Assert.True(saved.IsLastSessionNotCompleted);
             Assert.Equal("Toko Lama", saved.Results.Single().Name);
-            Assert.Equal("detail-2.html", saved.Targets.Single().Url);
+            Assert.Equal(Pages + "detail-2.html", saved.Targets.Single().Url);
 
             UIForm.TestAnswer = true;
             UIForm.LastDialog = null;

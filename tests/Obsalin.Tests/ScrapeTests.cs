@@ -69,9 +69,9 @@ namespace Obsalin.Tests
             Assert.Equal(3, (await Run(() => form.GetList())).Count);
             var session = Get<AppSession>(form, "Session");
             Assert.Equal(new[] { "Toko Maju Jaya", "Kedai Sentosa", "Bengkel Abadi" }, session.Targets.Select(t => t.Name));
-            Assert.Equal("detail-2.html", session.Targets[1].Url);
+            Assert.Equal(Pages + "detail-2.html", session.Targets[1].Url);
 
-            await Run(() => browser.NavigateAndWaitAsync(new Uri(Sample("detail-1.html")).AbsoluteUri));
+            await Run(() => browser.NavigateAndWaitAsync(Pages + "detail-1.html"));
             Assert.Empty(await Run(() => form.GetList()));
             Assert.Equal(ButtonTexts.Current.NoResultStop, Get<AxLog>(form, "Log").Datas.Last().Message);
             Run(() => plugin.PluginForm().Close());

@@ -67,6 +67,19 @@ namespace Obsalin.Tests
             return Path.Combine(dir, "stubs", "Host", "sample", file);
         }
 
+        /// <summary>
+        /// The sample pages in a folder of their own, the list's links made absolute as a site gives them.
+        /// </summary>
+        public static readonly string Pages = new Func<string>(() =>
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            foreach (var page in new[] { "detail-1.html", "detail-2.html", "detail-3.html" })
+                File.Copy(Sample(page), Path.Combine(folder, page));
+            var pages = new Uri(folder + "/").AbsoluteUri;
+            File.WriteAllText(Path.Combine(folder, "list.html"), File.ReadAllText(Sample("list.html")).Replace("href=\"", "href=\"" + pages));
+            return pages;
+        })();
+
         public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -110,7 +123,7 @@ namespace Obsalin.Tests
             {
                 var menu = new Host.FrmMenu();
                 var created = new AppPlugin(new Account { Id = accountId, Code = "TEST" }, menu);
-                created.FrmPlugin.UrlUtama = new Uri(Sample("list.html")).AbsoluteUri + "?category=";
+                created.FrmPlugin.UrlUtama = Pages + "list.html?category=";
                 menu.Window = created.PluginForm();
                 menu.Window.Show();
                 created.Start();
