@@ -107,7 +107,7 @@ namespace Obsalin
 				{
 					var node = new TreeNode
 					{
-						Text = string.Format(Module1.SERT("{0}({1})", 190) ,i.Groupname ,i.EntityData?.Count ?? 0)
+						Text = string.Format("{0}({1})" ,i.Groupname ,i.EntityData?.Count ?? 0)
 					};
 					if (i.EntityData != null)
 					{

@@ -41,6 +41,7 @@ namespace Obsalin.Tests
             // Refreshed, the tree shows the list now holding leads in green
             Run(() => Get<UISymbolButton>(form, "BtnRefreshList").PerformClick());
             WaitFor(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Descendants().Any(n => n.Name == "L1" && n.BackColor == Color.Green));
+            Assert.Equal("Customers(2)", Run(() => Get<UIComboTreeView>(form, "SaveToList").Nodes[0].Text));
             Run(() => plugin.PluginForm().Close());
         }
 
