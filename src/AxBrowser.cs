@@ -6,6 +6,8 @@ using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.WinForms;
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using WebView2.DevTools.Dom;
@@ -58,6 +60,13 @@ namespace Obsalin
         {
             var environment = await CoreWebView2Environment.CreateAsync(null, Cfg.SessionFolder);
             await WebView.EnsureCoreWebView2Async(environment);
+            // Images get an empty response while IsAllowImages is off, read on each request
+            WebView.CoreWebView2.AddWebResourceRequestedFilter("*", CoreWebView2WebResourceContext.Image);
+            WebView.CoreWebView2.WebResourceRequested += (s, e) =>
+            {
+                if (Cfg.IsAllowImages || e.ResourceContext != CoreWebView2WebResourceContext.Image) return;
+                e.Response = WebView.CoreWebView2.Environment.CreateWebResourceResponse(new MemoryStream(), 200, "OK", "");
+            };
             BrowserInitiated?.Invoke();
             await NavigateAndWaitAsync(Cfg.OpeningUrl);
             BrowserReady?.Invoke();
@@ -90,7 +99,7 @@ namespace Obsalin
         }
 
         /// <summary>
-        /// Each request matching one of urls gets an empty response instead, and ResponseFiltered names it.
+        /// Each request matching one of urls (* is any text) gets an empty response instead, and ResponseFiltered names it.
         /// </summary>
         public void InitFilterUrl(string[] urls, CoreWebView2WebResourceContext context)
         {
@@ -98,6 +107,7 @@ namespace Obsalin
                 WebView.CoreWebView2.AddWebResourceRequestedFilter(url, context);
             WebView.CoreWebView2.WebResourceRequested += (s, e) =>
             {
+                if (!urls.Any(url => Regex.IsMatch(e.Request.Uri, "^" + Regex.Escape(url).Replace(@"\*", ".*") + "$", RegexOptions.IgnoreCase))) return;
                 e.Response = WebView.CoreWebView2.Environment.CreateWebResourceResponse(new MemoryStream(), 200, "OK", "");
                 ResponseFiltered?.Invoke(this, new ObsalinEventArgs { Url = e.Request.Uri });
             };

@@ -4,8 +4,10 @@
  * stand-in: it loads http(s) and file URLs (for a file, query and fragment are ignored), parses the
  * page with AngleSharp and answers from that document. It has no layout and no script engine:
  * ScrollIntoViewIfNeededAsync does nothing and EvaluateFunctionAsync returns the default. A request
- * whose URL matches an added web-resource filter raises WebResourceRequested first, and a response
- * set there replaces the page. The control paints the page's address, title and text.
+ * (the page as a Document, then each <img src> of it as an Image) that an added web-resource filter
+ * matches raises WebResourceRequested first, and a response set there replaces the page or keeps the
+ * image from loading. The control paints the page's address, title and text, then a line for each
+ * image loaded (its address): it fetches no image bytes and draws no picture.
  */
 using AngleSharp.Dom;
 using AngleSharp.Html.Parser;
@@ -55,6 +57,7 @@ namespace Microsoft.Web.WebView2.Core
     public class CoreWebView2WebResourceRequestedEventArgs : EventArgs
     {
         public CoreWebView2WebResourceRequest Request { get; internal set; }
+        public CoreWebView2WebResourceContext ResourceContext { get; internal set; }
         public CoreWebView2WebResourceResponse Response { get; set; }
     }
 
@@ -79,12 +82,13 @@ namespace Microsoft.Web.WebView2.Core
     public class CoreWebView2
     {
         readonly HtmlParser Parser = new HtmlParser();
-        readonly List<Regex> Filters = new List<Regex>();
+        readonly List<(Regex Uri, CoreWebView2WebResourceContext Context)> Filters = new List<(Regex, CoreWebView2WebResourceContext)>();
         readonly SynchronizationContext Context = SynchronizationContext.Current ?? new SynchronizationContext();
         readonly Control View;
         int Navigation;
 
         internal IDocument Document;
+        internal List<string> Images = new List<string>();
 
         public CoreWebView2Environment Environment { get; }
         public CoreWebView2Profile Profile { get; }
@@ -102,16 +106,24 @@ namespace Microsoft.Web.WebView2.Core
         }
 
         public void AddWebResourceRequestedFilter(string uri, CoreWebView2WebResourceContext resourceContext)
-            => Filters.Add(new Regex("^" + Regex.Escape(uri).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase));
+            => Filters.Add((new Regex("^" + Regex.Escape(uri).Replace(@"\*", ".*").Replace(@"\?", ".") + "$", RegexOptions.IgnoreCase), resourceContext));
+
+        /// <summary>Raises WebResourceRequested where a filter matches; returns the response set there, or null.</summary>
+        CoreWebView2WebResourceResponse Request(string url, CoreWebView2WebResourceContext context)
+        {
+            var args = new CoreWebView2WebResourceRequestedEventArgs { Request = new CoreWebView2WebResourceRequest { Uri = url }, ResourceContext = context };
+            if (Filters.Any(f => f.Uri.IsMatch(url) && (f.Context == CoreWebView2WebResourceContext.All || f.Context == context)))
+                WebResourceRequested?.Invoke(this, args);
+            return args.Response;
+        }
 
         /// <summary>uri is absolute; a newer navigation replaces one still loading.</summary>
         public void Navigate(string uri)
         {
             var id = ++Navigation;
             var url = new Uri(uri).ToString();
-            var args = new CoreWebView2WebResourceRequestedEventArgs { Request = new CoreWebView2WebResourceRequest { Uri = url } };
-            if (Filters.Any(f => f.IsMatch(url))) WebResourceRequested?.Invoke(this, args);
-            Task.Run(() => args.Response != null ? new StreamReader(args.Response.Content).ReadToEnd() : Load(url))
+            var response = Request(url, CoreWebView2WebResourceContext.Document);
+            Task.Run(() => response != null ? new StreamReader(response.Content).ReadToEnd() : Load(url))
                 .ContinueWith(load => Context.Post(_ => Loaded(id, url, load), null));
         }
 
@@ -130,6 +142,8 @@ namespace Microsoft.Web.WebView2.Core
             if (id != Navigation) return;
             Source = url;
             Document = Parser.ParseDocument(load.IsFaulted ? "" : load.Result);
+            Images = Document.QuerySelectorAll("img[src]").Select(img => new Uri(new Uri(url), img.GetAttribute("src")).ToString())
+                .Where(src => Request(src, CoreWebView2WebResourceContext.Image) == null).ToList();
             View.Invalidate();
             NavigationCompleted?.Invoke(this, new CoreWebView2NavigationCompletedEventArgs { IsSuccess = !load.IsFaulted });
         }
@@ -159,7 +173,7 @@ namespace Microsoft.Web.WebView2.WinForms
         protected override void OnPaint(PaintEventArgs e)
         {
             var doc = CoreWebView2?.Document;
-            var text = CoreWebView2?.Source + "\n\n" + doc?.Title + "\n\n" + doc?.Body?.TextContent.Trim();
+            var text = CoreWebView2?.Source + "\n\n" + doc?.Title + "\n\n" + doc?.Body?.TextContent.Trim() + "\n\n" + string.Join("\n", CoreWebView2?.Images ?? new List<string>());
             TextRenderer.DrawText(e.Graphics, text, Font, ClientRectangle, ForeColor, TextFormatFlags.WordBreak);
         }
     }

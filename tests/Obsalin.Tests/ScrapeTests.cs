@@ -78,6 +78,23 @@ namespace Obsalin.Tests
         }
 
         [Fact]
+        public async Task LoadImagesOffAnswersThePageImageEmptyAndCheckedLetsItLoad()
+        {
+            var plugin = Open(Guid.NewGuid().ToString());
+            var browser = Get<AxBrowser>(plugin.FrmPlugin, "Browser");
+            var answers = new System.Collections.Generic.List<Microsoft.Web.WebView2.Core.CoreWebView2WebResourceResponse>();
+            Run(() => browser.WebView.CoreWebView2.WebResourceRequested += (s, e) => answers.Add(e.Response));
+            Assert.False(browser.Cfg.IsAllowImages);
+
+            await Run(() => browser.NavigateAndWaitAsync(Pages + "detail-1.html"));
+            Assert.Equal(0, answers.Single().Content.Length);
+            Run(() => Get<UICheckBox>(plugin.FrmPlugin, "IsLoadImages").Checked = true);
+            WaitFor(() => answers.Count == 2);
+            Assert.Null(answers[1]);
+            Run(() => plugin.PluginForm().Close());
+        }
+
+        [Fact]
         public async Task FindElementSafeGivesNullOnAnInvalidSelector()
         {
             var driver = await Run(async () =>
