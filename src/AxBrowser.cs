@@ -105,9 +105,10 @@ namespace Obsalin
         {
             foreach (var url in urls)
                 WebView.CoreWebView2.AddWebResourceRequestedFilter(url, context);
+            var patterns = urls.Select(url => new Regex("^" + Regex.Escape(url).Replace(@"\*", ".*") + "$", RegexOptions.IgnoreCase)).ToArray();
             WebView.CoreWebView2.WebResourceRequested += (s, e) =>
             {
-                if (!urls.Any(url => Regex.IsMatch(e.Request.Uri, "^" + Regex.Escape(url).Replace(@"\*", ".*") + "$", RegexOptions.IgnoreCase))) return;
+                if (!patterns.Any(pattern => pattern.IsMatch(e.Request.Uri))) return;
                 e.Response = WebView.CoreWebView2.Environment.CreateWebResourceResponse(new MemoryStream(), 200, "OK", "");
                 ResponseFiltered?.Invoke(this, new ObsalinEventArgs { Url = e.Request.Uri });
             };
