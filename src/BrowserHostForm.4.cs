@@ -288,7 +288,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                     {
                         Result.AddData(dt);
                     }
-                    Session.LastUpdate = DateTime.Now;
+                    Session.LastUpdate = DateTime.UtcNow;
                     SaveSession(false);
                     ((dynamic)FrmMenu).SetCounter(Account, Result.Datas.Count.ToString());
                     i = 20;
@@ -309,7 +309,7 @@ public partial class BrowserHostForm : FrmWithCallBack
             StopScrape();
             timerSaveSetting.Enabled = false;
             Session.LastProcess = "";
-            Session.LastUpdate = DateTime.Now;
+            Session.LastUpdate = DateTime.UtcNow;
             SaveSession(false);
 
             i = 24;
@@ -332,6 +332,7 @@ public partial class BrowserHostForm : FrmWithCallBack
         catch (Exception ex)
         {
             AddLog($"{i} - {ex.Message}", "瑀瑷瑷瑪瑷", true);
+            StopScrape();
         }
     }
 }

@@ -2,6 +2,7 @@ using Obsalin.Shared;
 using System;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Sunny.UI;
 using WebView2.DevTools.Dom;
@@ -29,7 +30,8 @@ namespace Obsalin
         {
             try
             {
-                Invoke(new Action(async ()=>
+                // The lambda's task is awaited here, so that a failure after its first await reaches the catch
+                await (Task)Invoke(new Func<Task>(async ()=>
                 {
                     var doc = await Browser.WebView.CoreWebView2.GetDocumentElementAsync();
                     var src = await doc.OuterHTMLAsync();
@@ -48,11 +50,11 @@ namespace Obsalin
             var step = 0;
             try
             {
-                Invoke(new Action(async()=>
+                await (Task)Invoke(new Func<Task>(async()=>
                 {
                     while (++step < 10)
                     {
-                        Thread.Sleep(1000);
+                        await Task.Delay(1000);
                         AddLog("Try to get page " + step);
                         var doc = await Browser.WebView.CoreWebView2.GetDocumentElementAsync();
                         var src = await doc.OuterHTMLAsync();

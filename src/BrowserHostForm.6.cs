@@ -58,7 +58,7 @@ namespace Obsalin
                     if (null != limit)
                     {
                         var attr = await limit.GetAttributeAsync(Module1.SERT("㍄㍋㍆㍔㍔", 1251226407));
-                        if (attr.Contains(Module1.SERT("ہیۖۄۇۉۀہ", 377882277)))
+                        if (attr?.Contains(Module1.SERT("ہیۖۄۇۉۀہ", 377882277)) == true)
                         {
                             step = 9;
 
@@ -157,12 +157,12 @@ namespace Obsalin
 
                     int p;
                     var pageElements = await WebView2Helper.FindElementsSafe(Driver, listSelector, true);
-                    if (null != pageElements)
+                    if (pageElements?.Length > 1)
                     {
                         step = 19;
 
                         var tmp = await pageElements[1].GetAttributeAsync(Module1.SERT("㋵㋧㋩㋿㌇㌃㌆㌆㌑㌇", 453044850));
-                        if (tmp.Contains(Module1.SERT("ল৺ৱ৯ৢ৳৵৲", 650487402)))
+                        if (tmp?.Contains(Module1.SERT("ল৺ৱ৯ৢ৳৵৲", 650487402)) == true)
                         {
                             Session.IsStopScroll = true;
                             GetDetail();
@@ -180,7 +180,7 @@ namespace Obsalin
 
                         step = 21;
 
-                        var nextpage = await pageElements[1].QuerySelectorAsync(Module1.SERT("Ҹ", 1253901529));
+                        var nextpage = pageElements?.Length > 1 ? await pageElements[1].QuerySelectorAsync(Module1.SERT("Ҹ", 1253901529)) : null;
                         if (null != nextpage)
                         {
                             step = 22;
@@ -207,7 +207,7 @@ namespace Obsalin
                     }
                     else
                     {
-                        scroll++;
+                        scroll = ++Session.ScrollKe;
                     }
                 }
                 else

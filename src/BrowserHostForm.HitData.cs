@@ -63,14 +63,14 @@ namespace Obsalin
                         Step4 = 9;
                         Contact = TagElements.First().GetAttribute(Module1.SERT("⒣Ⓘ⒣Ⓕ⒲", 1886528727));
                         Step4 = 10;
-                        if (!string.IsNullOrEmpty(Contact))
+                        if (!string.IsNullOrEmpty(Contact) && !string.IsNullOrEmpty(RawLink))
                         {
                             var Candidate = new ExtIdFilter(); Candidate.ExtId = RawLink.Split(Module1.SERT("ా", 1276251155), StringSplitOptions.None).Last();
                             if (Session.Targets.Where(Candidate.MatchesExtId).Count() == 0) Session.Targets.Add(new LeadTarget(Candidate.ExtId, Contact, RawLink, this.ToolCode, Session.SearchKeyword));
                         }
                     }
                 }
-                Session.LastUpdate = DateTime.Now;
+                Session.LastUpdate = DateTime.UtcNow;
             }
             catch (Exception Error) { AddLog($"{Step4}::{Error.Message}", Module1.SERT("냣냔냔냉냔", 991604902), true); }
             updater.tabRes = new TabResult();

@@ -34,6 +34,9 @@ public partial class BrowserHostForm : FrmWithCallBack
             step = 2;
             BtnProses.Enabled = false;
             step = 3;
+            // The 'unlimited' word is replaced before the limit is read
+            if (LimitResults.Text == "誘致")
+                LimitResults.Text = "9999";
             Session.Category = Category.Text;
             Session.TargetLimit = Convert.ToInt32(LimitResults.Text);
             Session.IsDebug = IsDebug.Checked;
@@ -49,9 +52,6 @@ public partial class BrowserHostForm : FrmWithCallBack
             Result.ClearData();
         
             Session.Targets.Clear();
-            
-            if (LimitResults.Text == "誘致")
-                LimitResults.Text = "9999";
             
             Session.SearchKeyword = "";
 
@@ -87,7 +87,7 @@ public partial class BrowserHostForm : FrmWithCallBack
             step = 5;
             timerSaveSetting.Enabled = timerSaveToDb.Enabled = true;
 
-            Session.LastUpdate = DateTime.Now;
+            Session.LastUpdate = DateTime.UtcNow;
             SaveSession();
             
             step = 6;
@@ -99,6 +99,7 @@ public partial class BrowserHostForm : FrmWithCallBack
         catch (Exception ex)
         {
             AddLog($"{step}-{ex.Message}", "ERR", true);
+            StopScrape();
         }
     }
 

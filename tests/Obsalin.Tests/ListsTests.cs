@@ -16,7 +16,7 @@ namespace Obsalin.Tests
     public class ListsTests
     {
         [Fact]
-        public void LeadsGoToTheCheckedListsInsertedThenUpdatedAndWithoutPhoneIgnored()
+        public async Task LeadsGoToTheCheckedListsInsertedThenUpdatedAndWithoutPhoneIgnored()
         {
             using var server = new Server();
             var plugin = Open(Guid.NewGuid().ToString());
@@ -41,7 +41,9 @@ namespace Obsalin.Tests
             // Refreshed, the tree shows the list now holding leads in green
             Run(() => Get<UISymbolButton>(form, "BtnRefreshList").PerformClick());
             WaitFor(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Descendants().Any(n => n.Name == "L1" && n.BackColor == Color.Green));
-            Assert.Equal("Customers(2)", Run(() => Get<UIComboTreeView>(form, "SaveToList").Nodes[0].Text));
+            // A fill replaces the groups that the tree holds
+            await Run(() => form.SetDataList());
+            Assert.Equal(new[] { "Customers(2)", "Prospects(1)" }, Run(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text).ToArray()));
             Run(() => plugin.PluginForm().Close());
         }
 
@@ -101,6 +103,7 @@ namespace Obsalin.Tests
             var form = Run(() => new BrowserHostForm(new Account { Id = "down", Code = "T" }, new Host.FrmMenu()));
             await Run(() => form.SetDataList(true));
             Assert.Equal(0, Run(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Count));
+            Assert.Equal("down", form.Account.Id);
         }
     }
 }

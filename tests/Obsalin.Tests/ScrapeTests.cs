@@ -58,6 +58,43 @@ namespace Obsalin.Tests
         }
 
         [Fact]
+        public void LimitThatIsNoNumberStopsAtOnceAndTheUnlimitedWordScrollsOnAListWithoutPager()
+        {
+            using var server = new Server();
+            var plugin = Open(Guid.NewGuid().ToString(), Quick);
+            var form = plugin.FrmPlugin;
+            var proses = Get<UIButton>(form, "BtnProses");
+            var session = Get<AppSession>(form, "Session");
+            WaitFor(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Count > 0);
+            Run(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Descendants().First(n => n.Name == "L1").Checked = true);
+
+            Run(() => { Get<UITextBox>(form, "LimitResults").Text = "abc"; proses.PerformClick(); });
+            Assert.Equal((true, ButtonTexts.Current.Start, false), Run(() => (proses.Enabled, proses.Text, session.IsProcessing)));
+
+            Run(() => { Get<UITextBox>(form, "LimitResults").Text = "誘致"; proses.PerformClick(); });
+            WaitFor(() => session.ScrollKe >= 2);
+            Assert.Equal((9999, 3, true), (session.TargetLimit, session.Targets.Count, session.IsProcessing));
+            Run(() => proses.PerformClick());
+            Run(() => plugin.PluginForm().Close());
+        }
+
+        [Fact]
+        public void StartBeforeTheBrowserIsUpLogsTheFailedPageRead()
+        {
+            using var server = new Server();
+            var menu = new Host.FrmMenu();
+            var plugin = Run(() => new AppPlugin(new Account { Id = Guid.NewGuid().ToString(), Code = "TEST" }, menu));
+            var form = plugin.FrmPlugin;
+            Run(() => (menu.Window = plugin.PluginForm()).Show());
+            WaitFor(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Count > 0);
+            Run(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Descendants().First(n => n.Name == "L1").Checked = true);
+
+            Run(() => { Get<UITextBox>(form, "LimitResults").Text = "3"; Get<UIButton>(form, "BtnProses").PerformClick(); });
+            WaitFor(() => Get<AxLog>(form, "Log").Datas.Any(l => l.Message.StartsWith("指纹浏览器初始化出错 1 ")));
+            Run(() => plugin.PluginForm().Close());
+        }
+
+        [Fact]
         public async Task ListPhaseFindsTheTargetsOrStopsOnAPageWithoutItems()
         {
             var plugin = Open(Guid.NewGuid().ToString());
