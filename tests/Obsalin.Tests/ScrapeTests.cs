@@ -42,8 +42,7 @@ namespace Obsalin.Tests
             Assert.Equal(ButtonTexts.Current.SelectListBeforeStart, UIForm.LastDialog);
             Assert.False(Get<AppSession>(form, "Session").IsProcessing);
 
-            WaitFor(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Count > 0);
-            Run(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Descendants().First(n => n.Name == "L1").Checked = true);
+            CheckList(form, "L1");
             Run(() => proses.PerformClick());
             WaitFor(() => UIForm.LastDialog == ButtonTexts.Current.Completed, 90);
 
@@ -65,8 +64,7 @@ namespace Obsalin.Tests
             var form = plugin.FrmPlugin;
             var proses = Get<UIButton>(form, "BtnProses");
             var session = Get<AppSession>(form, "Session");
-            WaitFor(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Count > 0);
-            Run(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Descendants().First(n => n.Name == "L1").Checked = true);
+            CheckList(form, "L1");
 
             Run(() => { Get<UITextBox>(form, "LimitResults").Text = "abc"; proses.PerformClick(); });
             Assert.Equal((true, ButtonTexts.Current.Start, false), Run(() => (proses.Enabled, proses.Text, session.IsProcessing)));
@@ -86,8 +84,7 @@ namespace Obsalin.Tests
             var plugin = Run(() => new AppPlugin(new Account { Id = Guid.NewGuid().ToString(), Code = "TEST" }, menu));
             var form = plugin.FrmPlugin;
             Run(() => (menu.Window = plugin.PluginForm()).Show());
-            WaitFor(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Count > 0);
-            Run(() => Get<UIComboTreeView>(form, "SaveToList").Nodes.Descendants().First(n => n.Name == "L1").Checked = true);
+            CheckList(form, "L1");
 
             Run(() => { Get<UITextBox>(form, "LimitResults").Text = "3"; Get<UIButton>(form, "BtnProses").PerformClick(); });
             WaitFor(() => Get<AxLog>(form, "Log").Datas.Any(l => l.Message.StartsWith("指纹浏览器初始化出错 1 ")));

@@ -112,6 +112,15 @@ namespace Obsalin.Tests
         }
 
         /// <summary>
+        /// Checks the list with that id in "Save to list" once the tree is filled.
+        /// </summary>
+        public static void CheckList(BrowserHostForm form, string listId)
+        {
+            WaitFor(() => Get<Sunny.UI.UIComboTreeView>(form, "SaveToList").Nodes.Count > 0);
+            Run(() => Get<Sunny.UI.UIComboTreeView>(form, "SaveToList").Nodes.Descendants().First(n => n.Name == listId).Checked = true);
+        }
+
+        /// <summary>
         /// The plug-in for a new account, shown and started as the host does, on the sample list page.
         /// </summary>
         public static AppPlugin Open(string accountId, AppSettings cfg = null)
