@@ -39,7 +39,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                 var dt = tr.Adapt<Lead>();
                 processed = processed + 1;
                 url = dt.Url;
-                AddLog($"{Sunny.UI.BaseConfig<ButtonTexts>.Current.GetDetail} ke-{processed} dari {total}, {dt.Name}", "☓☴☼☵", true);
+                AddLog($"{BaseConfig<ButtonTexts>.Current.GetDetail} ke-{processed} dari {total}, {dt.Name}", "☓☴☼☵", true);
                 await Browser.NavigateAndWaitAsync(dt.Url, 30_000);
                 await Task.Delay(3_000);
                 if (Session.IsProcessing == false)
@@ -68,14 +68,11 @@ public partial class BrowserHostForm : FrmWithCallBack
                     {
                         dt.Address = await addressElement.GetInnerTextAsync();
                         var tmpArr = dt.Address.Split('-');
-                        dt.City = Sunny.UI.CollectionsEx.Last<string>(tmpArr);
+                        dt.City = tmpArr.Last();
                     }
                     i = 12;
-                    var tmpL = dt.Url;
-                    var tmpStr = "";
-                    var tmpW = Sunny.UI.CollectionsEx.Last<string>(Extensions.Split(tmpL, tmpStr, StringSplitOptions.None));
-                    var tmpC = "ᨇ";
-                    dt.ExtId = Sunny.UI.CollectionsEx.Last<string>(Extensions.Split(tmpW, tmpC, StringSplitOptions.None));
+                    var urlEnd = dt.Url.Split("", StringSplitOptions.None).Last();
+                    dt.ExtId = urlEnd.Split("ᨇ", StringSplitOptions.None).Last();
 
                     i = 14;
                     var nameNode = await Driver.FindElementSafe(selName, true);
@@ -83,26 +80,26 @@ public partial class BrowserHostForm : FrmWithCallBack
                     {
                         await nameNode.ScrollIntoViewIfNeededAsync(null);
                         dt.Name = await nameNode.GetInnerTextAsync();
-                        dt.Name = dt.Name.Replace((char)10, (char)32);
-                        dt.Name = Extensions.ReplaceByEmpty(dt.Name, "╲차嚋");
+                        dt.Name = dt.Name.Replace('\n', ' ');
+                        dt.Name = dt.Name.ReplaceByEmpty("╲차嚋");
                     }
 
                     i = 15;
-                    var selPhotoEl = await Driver.FindElementSafe(selPhoto, true);
-                    if (selPhotoEl is not null)
+                    var photoElement = await Driver.FindElementSafe(selPhoto, true);
+                    if (photoElement is not null)
                     {
-                        dt.Photo = await selPhotoEl.GetAttributeAsync("쏘쏙쏈");
+                        dt.Photo = await photoElement.GetAttributeAsync("쏘쏙쏈");
                     }
 
                     i = 16;
-                    var selPhoneEl = await Driver.FindElementSafe(selPhone, true);
-                    if (selPhoneEl is not null)
+                    var phoneElement = await Driver.FindElementSafe(selPhone, true);
+                    if (phoneElement is not null)
                     {
-                        var selPhoneAttr = await selPhoneEl.GetAttributeAsync("ﳪﳰﳧﳤ");
-                        if (selPhoneAttr == null)
-                            selPhoneAttr = await selPhoneEl.GetInnerTextAsync();
+                        var phoneText = await phoneElement.GetAttributeAsync("ﳪﳰﳧﳤ");
+                        if (phoneText == null)
+                            phoneText = await phoneElement.GetInnerTextAsync();
 
-                        dt.Phone = Extensions.ReplaceByEmpty(selPhoneAttr, "", "᜵");
+                        dt.Phone = phoneText.ReplaceByEmpty("", "᜵");
                     }
 
                     var phoneFormat = StringHelper.GetBetween(Session.Cfg.PhoneFormat, "⌦", "ﻷ");
@@ -115,7 +112,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                             dt.Phone = Regex.Replace(dt.Phone, numFilter, "");
                             dt.Phone = phoneFormat + dt.Phone;
                         }
-                        dt.Phone = Extensions.ReplaceByEmpty(dt.Phone, "យ", "턕", "ୃ", "\uD90B", "\uF467", "談");
+                        dt.Phone = dt.Phone.ReplaceByEmpty("យ", "턕", "ୃ", "\uD90B", "\uF467", "談");
                         var prefixFilter = "욻" + phoneFormat;
                         dt.Phone = Regex.Replace(dt.Phone, prefixFilter, "맚");
                     }
@@ -129,7 +126,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                             dt.Phone2 = Regex.Replace(dt.Phone2, numFilter, "");
                             dt.Phone2 = phoneFormat + dt.Phone2;
                         }
-                        dt.Phone2 = Extensions.ReplaceByEmpty(dt.Phone2, "ﮤ", "殧", "돻", "䊜", "ឋ", "묉");
+                        dt.Phone2 = dt.Phone2.ReplaceByEmpty("ﮤ", "殧", "돻", "䊜", "ឋ", "묉");
                         var prefixFilter = "ﭽ" + phoneFormat;
                         dt.Phone2 = Regex.Replace(dt.Phone2, prefixFilter, "쑀");
                     }
@@ -143,7 +140,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                         i = 7;
                         await companyElement.ScrollIntoViewIfNeededAsync(null);
                         var detailUrl = await companyElement.GetAttributeAsync<string>("腒腈腟腜");
-                        dt.ExtId = Sunny.UI.CollectionsEx.Last<string>(Extensions.Split(detailUrl, "⥷", StringSplitOptions.None));
+                        dt.ExtId = detailUrl.Split("⥷", StringSplitOptions.None).Last();
                         i = 77;
                         await Browser.NavigateAndWaitAsync(detailUrl, 30_000);
                         await Task.Delay(3_000);
@@ -153,16 +150,16 @@ public partial class BrowserHostForm : FrmWithCallBack
                         {
                             dt.Address = await detailAddress.GetInnerTextAsync();
                             var tmpArr = dt.Address.Split('-');
-                            dt.City = Sunny.UI.CollectionsEx.Last<string>(tmpArr);
+                            dt.City = tmpArr.Last();
                         }
                         i = 12;
                         i = 14;
-                        var selDetail = await Driver.FindElementSafe(selName, true);
-                        if (selDetail is not null)
+                        var detailName = await Driver.FindElementSafe(selName, true);
+                        if (detailName is not null)
                         {
-                            await selDetail.ScrollIntoViewIfNeededAsync(null);
-                            dt.Name = await selDetail.GetInnerTextAsync();
-                            dt.Name = dt.Name.Replace((char)10, (char)32);
+                            await detailName.ScrollIntoViewIfNeededAsync(null);
+                            dt.Name = await detailName.GetInnerTextAsync();
+                            dt.Name = dt.Name.Replace('\n', ' ');
                         }
 
                         i = 15;
@@ -177,7 +174,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                         if (detailPhone is not null)
                         {
                             var phoneAttr = await detailPhone.GetAttributeAsync("粘粂粕粖");
-                            dt.Phone = Extensions.ReplaceByEmpty(phoneAttr, "ժջղԤԵ", "絒");
+                            dt.Phone = phoneAttr.ReplaceByEmpty("ժջղԤԵ", "絒");
                         }
 
                         var phoneFormat = StringHelper.GetBetween(Session.Cfg.PhoneFormat, "浔", "뿞");
@@ -190,7 +187,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                                 dt.Phone = Regex.Replace(dt.Phone, numFilter, "");
                                 dt.Phone = phoneFormat + dt.Phone;
                             }
-                            dt.Phone = Extensions.ReplaceByEmpty(dt.Phone, "ᗟ", "⢖", "폫", "⩦", "鴮", "㗷");
+                            dt.Phone = dt.Phone.ReplaceByEmpty("ᗟ", "⢖", "폫", "⩦", "鴮", "㗷");
                             var prefixFilter = "쬅" + phoneFormat;
                             dt.Phone = Regex.Replace(dt.Phone, prefixFilter, "\u0B8B");
                         }
@@ -204,7 +201,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                                 dt.Phone2 = Regex.Replace(dt.Phone2, numFilter, "");
                                 dt.Phone2 = phoneFormat + dt.Phone2;
                             }
-                            dt.Phone2 = Extensions.ReplaceByEmpty(dt.Phone2, "톃", "\uF6F6", "㋦", "騹", "嗵", "ꍹ");
+                            dt.Phone2 = dt.Phone2.ReplaceByEmpty("톃", "\uF6F6", "㋦", "騹", "嗵", "ꍹ");
                             var prefixFilter = "\uDD1C" + phoneFormat;
                             dt.Phone2 = Regex.Replace(dt.Phone2, prefixFilter, "圚");
                         }
@@ -215,7 +212,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                         if (detailName is not null)
                         {
                             var nameText = await detailName.GetInnerTextAsync();
-                            dt.Name = Extensions.ReplaceByEmpty(nameText, "憧製\u125E");
+                            dt.Name = nameText.ReplaceByEmpty("憧製\u125E");
                         }
 
                         var detailAddress = await Driver.FindElementSafe(selAddress, true);
@@ -229,7 +226,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                         {
                             await detailPhone.ScrollIntoViewIfNeededAsync(null);
                             var detailPhoneTxt = await detailPhone.GetInnerTextAsync();
-                            dt.Phone = Extensions.ReplaceByEmpty(detailPhoneTxt, "", "扨");
+                            dt.Phone = detailPhoneTxt.ReplaceByEmpty("", "扨");
                         }
                     }
                 }
@@ -237,11 +234,11 @@ public partial class BrowserHostForm : FrmWithCallBack
                 i = 21;
                 if (string.IsNullOrEmpty(dt.Phone) == false)
                 {
-                    dt.Phone = StringHelper.FormatPhone(Extensions.ReplaceFirst(dt.Phone, "▨▥▢", ""), Session.Cfg.PhoneFormat, Session.Cfg.FilterPhoneInitial);
+                    dt.Phone = StringHelper.FormatPhone(dt.Phone.ReplaceFirst("▨▥▢", ""), Session.Cfg.PhoneFormat, Session.Cfg.FilterPhoneInitial);
                 }
                 if (string.IsNullOrEmpty(dt.Phone2) == false)
                 {
-                    dt.Phone2 = StringHelper.FormatPhone(Extensions.ReplaceFirst(dt.Phone2, "鬌鬁鬆", ""), Session.Cfg.PhoneFormat, Session.Cfg.FilterPhoneInitial);
+                    dt.Phone2 = StringHelper.FormatPhone(dt.Phone2.ReplaceFirst("鬌鬁鬆", ""), Session.Cfg.PhoneFormat, Session.Cfg.FilterPhoneInitial);
                 }
                 if (dt.Phone == dt.Phone2)
                     dt.Phone2 = null;
@@ -252,24 +249,24 @@ public partial class BrowserHostForm : FrmWithCallBack
                 }
 
                 i = 22;
-                if (Extensions.IsNullOrEmpty(dt.Name))
+                if (string.IsNullOrEmpty(dt.Name))
                 {
                     dt.Name = "";
                 }
-                if (Extensions.IsNullOrEmpty(dt.ExtId))
+                if (string.IsNullOrEmpty(dt.ExtId))
                 {
                     dt.ExtId = dt.Phone;
-                    if (Extensions.IsNullOrEmpty(dt.ExtId))
+                    if (string.IsNullOrEmpty(dt.ExtId))
                     {
                         dt.ExtId = dt.Name;
-                        if (Extensions.IsNullOrEmpty(dt.ExtId))
+                        if (string.IsNullOrEmpty(dt.ExtId))
                             dt.ExtId = "";
                     }
                 }
 
                 if (Result.Datas.Where(t => t.ExtId?.Equals(dt.ExtId) == true).FirstOrDefault() != null)
                 {
-                    AddLog($"{i}. duplikat - {dt.Url} - {Sunny.UI.BaseConfig<ButtonTexts>.Current.DuplicateData}", "馑馶馾馷", true);
+                    AddLog($"{i}. duplikat - {dt.Url} - {BaseConfig<ButtonTexts>.Current.DuplicateData}", "馑馶馾馷", true);
                     Session.Targets.RemoveAll(t => t?.ExtId == dt.ExtId);
                 }
                 else
@@ -279,7 +276,7 @@ public partial class BrowserHostForm : FrmWithCallBack
                     i = 19;
                     Session.Targets.RemoveAll(t => t?.ExtId == dt.ExtId);
 
-                    if (Extensions.IsNullOrEmpty(dt.ExtId) == false)
+                    if (string.IsNullOrEmpty(dt.ExtId) == false)
                     {
                         dt.Tool = ToolCode;
                         Result.AddData(dt);
@@ -290,9 +287,9 @@ public partial class BrowserHostForm : FrmWithCallBack
                     }
                     Session.LastUpdate = DateTime.UtcNow;
                     SaveSession(false);
-                    ((dynamic)FrmMenu).SetCounter(Account, Result.Datas.Count.ToString());
+                    FrmMenu.SetCounter(Account, Result.Datas.Count.ToString());
                     i = 20;
-                    Invoke((Action)(() => Progres.Value = Progres.Value + 1));
+                    Invoke(new Action(IncrementProgress));
                     i = 21;
                     if (Session.IsDebug)
                         AddLog(JsonConvert.SerializeObject(dt), "⇤⇃⇋⇂", true);
@@ -325,7 +322,7 @@ public partial class BrowserHostForm : FrmWithCallBack
 
             i = 25;
             Browser.WebView.CoreWebView2.Navigate(url);
-            var completeMsg = Sunny.UI.BaseConfig<ButtonTexts>.Current.Completed;
+            var completeMsg = BaseConfig<ButtonTexts>.Current.Completed;
             AddLog(completeMsg, "\uEAA2\uEA85\uEA8D\uEA84", true);
             ShowSuccessDialog(completeMsg, false);
         }

@@ -37,8 +37,6 @@ namespace Obsalin
             return index < 0 ? text : text.Substring(0, index) + replace + text.Substring(index + search.Length);
         }
 
-        public static bool IsNullOrEmpty(this string text) => string.IsNullOrEmpty(text);
-
         public static bool IsNumber(this string text) => int.TryParse(text, out _);
 
         /// <summary>

@@ -110,9 +110,4 @@ namespace Sunny.UI
     {
         public static T Current { get; } = new T();
     }
-
-    public static class CollectionsEx
-    {
-        public static T Last<T>(IEnumerable<T> items) => items.Last();
-    }
 }
