@@ -66,7 +66,7 @@ namespace Obsalin
 
                     // The page is there: a run whose list is read goes on with the details, a run in progress with the list
                     Driver = Browser.Driver;
-                    if (Session.IsStopScroll) RefreshControlStates();
+                    if (Session.IsStopScroll) ContinueGetDetail();
                     else if (Session.IsProcessing) ScrollAndNextPage();
 
                 }));

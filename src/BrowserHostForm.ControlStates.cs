@@ -6,30 +6,22 @@ namespace Obsalin
 {
     public partial class BrowserHostForm : FrmWithCallBack
     {
-        private void RefreshControlStates()
+        private void ContinueGetDetail()
         {
-            UIButton uIButton = BtnContinue;
-            bool visible = false;
-            uIButton.Visible = visible;
+            BtnContinue.Visible = false;
             if (Session.LastProcess == Module1.SERT("", 2032586002))
             {
-                UIComboBox uIComboBox = Category;
-                uIComboBox.Enabled = false;
-                UITextBox limitResults = LimitResults;
-                limitResults.Enabled = false;
-                UIComboTreeView saveToList = SaveToList;
-                saveToList.Enabled = false;
-                UIButton btnOtherOptions = BtnOtherOptions;
-                btnOtherOptions.Enabled = false;
-                UIButton uIButton2 = BtnActions;
-                uIButton2.Enabled = false;
+                Category.Enabled = false;
+                LimitResults.Enabled = false;
+                SaveToList.Enabled = false;
+                BtnOtherOptions.Enabled = false;
+                BtnActions.Enabled = false;
                 Progres.Visible = true;
                 BtnExportToExcel.Visible = false;
                 Session.IsProcessing = true;
                 Session.IsStopScroll = true;
                 BtnProses.Text = BaseConfig<ButtonTexts>.Current.Stop;
-                UIButton btnProses = BtnProses;
-                btnProses.Enabled = true;
+                BtnProses.Enabled = true;
                 timerSaveSetting.Enabled = true;
                 timerSaveToDb.Enabled = true;
                 GetDetail();
@@ -65,12 +57,9 @@ namespace Obsalin
             BtnOtherOptions.Enabled = true;
             BtnActions.Enabled = true;
             BtnProses.Text = BaseConfig<ButtonTexts>.Current.Start;
-            UIButton btnProses = BtnProses;
-            bool enabled = true;
-            btnProses.Enabled = enabled;
+            BtnProses.Enabled = true;
             Progres.Visible = false;
-            UIButton uiButton = BtnExportToExcel;
-            uiButton.Visible = Result.Datas.Count > 0;
+            BtnExportToExcel.Visible = Result.Datas.Count > 0;
             timerSaveSetting.Enabled = false;
             timerSaveToDb.Enabled = false;
             Session.LastUpdate = DateTime.UtcNow;

@@ -275,11 +275,11 @@ namespace Obsalin
 
         private void SetupBrowser()
         {
-            int index = 0;
+            int step = 0;
             try
             {
-                index = 1;
-                string SessionFolder = string.Concat(new string[] { App.PathSessions, this.Account.Code, "⍴", this.Account.Id, "㷖" });
+                step = 1;
+                string SessionFolder = App.PathSessions + Account.Code + "⍴" + Account.Id + "㷖";
                 string CategoryId = GetCategoryId(Session.Category);
                 string OpeningUrl = UrlUtama + "ᴦ" + CategoryId;
 
@@ -297,19 +297,19 @@ namespace Obsalin
                 };
 
                 Browser = new AxBrowser(cfg);
-                index = 2;
+                step = 2;
 
                 Browser.BrowserInitiated += new Action(OnBrowserInitiated);
                 Browser.BrowserReady += new Action(OnBrowserReady);
                 Browser.DriverInitiated += new Action(OnDriverInitiated);
                 Browser.ResponseFiltered += new EventHandler<ObsalinEventArgs>(OnResponseFiltered);
 
-                index = 3;
+                step = 3;
                 MainContainer.Panel1.Controls.Add(Browser.WebView);
 
             } catch (Exception ex)
             {
-                string message = $"-{index}) {ex.Message}";
+                string message = $"-{step}) {ex.Message}";
                 AddLog(message, ButtonTexts.Current.SetupBrowserFail);
             }
         }

@@ -14,14 +14,13 @@ namespace Obsalin
         {
             BtnProses.Enabled = true;
             BtnActions.Enabled = true;
-            AddLog(BaseConfig<ButtonTexts>.Current.ReadyToStart, global::Module1.SERT("躐躷躿躶", 1524403929), true);
+            AddLog(BaseConfig<ButtonTexts>.Current.ReadyToStart, Module1.SERT("躐躷躿躶", 1524403929), true);
             if (!IsLastSessionNotCompleted)
             {
                 return;
             }
             this.IsLastSessionNotCompleted = false;
-            bool flag = ShowAskDialog("", BaseConfig<ButtonTexts>.Current.SessionNotCompleted.Replace(global::Module1.SERT("ଖହଂଂଁଣଌ\u0B00ଈଐ", 1168051053), this.ToolName), UIStyle.Orange, true);
-            if (flag)
+            if (ShowAskDialog("", BaseConfig<ButtonTexts>.Current.SessionNotCompleted.Replace(Module1.SERT("ଖହଂଂଁଣଌ\u0B00ଈଐ", 1168051053), this.ToolName), UIStyle.Orange, true))
             {
                 BtnContinue.Visible = true;
                 Log.Datas = Session.Logs;
@@ -30,7 +29,7 @@ namespace Obsalin
                 Result.AdaPerubahan = true;
                 if (AccountTextSite == null)
                 {
-                    string name = global::Module1.SERT("料理哨把想湭畠帨烝", 489239749);
+                    string name = Module1.SERT("料理哨把想湭畠帨烝", 489239749);
                     CSharpArgumentInfo[] array = new CSharpArgumentInfo[3];
                     array[0] = CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null);
                     array[1] = CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType, null);
