@@ -34,7 +34,7 @@ namespace Obsalin
                 await (Task)Invoke(new Func<Task>(async ()=>
                 {
                     var doc = await Browser.WebView.CoreWebView2.GetDocumentElementAsync();
-                    var src = await doc.OuterHTMLAsync();
+                    var src = await doc.GetOuterHtmlAsync();
 
                     AddLog(src);
                 }));
@@ -57,7 +57,7 @@ namespace Obsalin
                         await Task.Delay(1000);
                         AddLog("Try to get page " + step);
                         var doc = await Browser.WebView.CoreWebView2.GetDocumentElementAsync();
-                        var src = await doc.OuterHTMLAsync();
+                        var src = await doc.GetOuterHtmlAsync();
  
                         if(!string.IsNullOrEmpty(src))
                             break;
@@ -79,18 +79,18 @@ namespace Obsalin
 
         public void SaveSession(bool SaveData = false)
         {
-            var pageIndex = 0;
+            var step = 0;
             try
             {
-                pageIndex = 1;
+                step = 1;
                 if (SaveData) Session.SetData(Result.Datas, Log.Datas);
-                pageIndex = 2;
+                step = 2;
                 Session.IsLastSessionNotCompleted = Session.IsProcessing;
                 DashboardConfig.SaveSettingByAccount(Session, Account.Id);
             }
             catch (Exception lastError)
             {
-                AddLog(pageIndex + " :SaveSession " + lastError.Message, "ERROR");
+                AddLog(step + " :SaveSession " + lastError.Message, "ERROR");
             }
         }
 

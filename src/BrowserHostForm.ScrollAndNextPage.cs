@@ -40,8 +40,8 @@ namespace Obsalin
                     step = 6;
 
                     // ask noResult
-                    var limitPage = await WebView2Helper.FindElementSafe(Driver, selNoResultFound, true);
-                    if (null != limitPage)
+                    var noResult = await Driver.FindElementSafe(selNoResultFound, true);
+                    if (null != noResult)
                     {
                         step = 7;
 
@@ -54,7 +54,7 @@ namespace Obsalin
 
                     step = 8;
 
-                    var limit = await WebView2Helper.FindElementSafe(Driver, listSelector, true);
+                    var limit = await Driver.FindElementSafe(listSelector, true);
                     if (null != limit)
                     {
                         var attr = await limit.GetAttributeAsync(Module1.SERT("㍄㍋㍆㍔㍔", 1251226407));
@@ -104,9 +104,9 @@ namespace Obsalin
                 {
                     foreach (var elementData in dataList)
                     {
-                        // Get action_button
-                        var action_buttons = await WebView2Helper.FindElementsSafe(Driver, selDataList, true);
-                        if (action_buttons.Length < Session.TargetLimit)
+                        // Get the list's items
+                        var listItems = await Driver.FindElementsSafe(selDataList, true);
+                        if (listItems.Length < Session.TargetLimit)
                         {
                             await elementData.ScrollIntoViewIfNeededAsync();
                             await Task.Delay(1000); // delay
@@ -155,14 +155,14 @@ namespace Obsalin
 
                     step = 18;
 
-                    int p;
-                    var pageElements = await WebView2Helper.FindElementsSafe(Driver, listSelector, true);
+                    int delay;
+                    var pageElements = await Driver.FindElementsSafe(listSelector, true);
                     if (pageElements?.Length > 1)
                     {
                         step = 19;
 
-                        var tmp = await pageElements[1].GetAttributeAsync(Module1.SERT("㋵㋧㋩㋿㌇㌃㌆㌆㌑㌇", 453044850));
-                        if (tmp?.Contains(Module1.SERT("ল৺ৱ৯ৢ৳৵৲", 650487402)) == true)
+                        var pageAttr = await pageElements[1].GetAttributeAsync(Module1.SERT("㋵㋧㋩㋿㌇㌃㌆㌆㌑㌇", 453044850));
+                        if (pageAttr?.Contains(Module1.SERT("ল৺ৱ৯ৢ৳৵৲", 650487402)) == true)
                         {
                             Session.IsStopScroll = true;
                             GetDetail();
@@ -184,8 +184,8 @@ namespace Obsalin
                         if (null != nextpage)
                         {
                             step = 22;
-                            p = new RandomGenerator().RandomNumber(Session.Cfg.IntervalNextPageMin, Session.Cfg.IntervalNextPageMax);
-                            ShowWaiting(p); await Task.Delay(p * 1000);
+                            delay = new RandomGenerator().RandomNumber(Session.Cfg.IntervalNextPageMin, Session.Cfg.IntervalNextPageMax);
+                            ShowWaiting(delay); await Task.Delay(delay * 1000);
 
                             if (!Session.IsProcessing) return;
 
@@ -197,8 +197,8 @@ namespace Obsalin
                             step = 24;
 
                             // next page
-                            p = new RandomGenerator().RandomNumber(Session.Cfg.IntervalNextPageMin, Session.Cfg.IntervalNextPageMax);
-                            ShowWaiting(p); await Task.Delay(p * 1000);
+                            delay = new RandomGenerator().RandomNumber(Session.Cfg.IntervalNextPageMin, Session.Cfg.IntervalNextPageMax);
+                            ShowWaiting(delay); await Task.Delay(delay * 1000);
                         }
                         else
                         {

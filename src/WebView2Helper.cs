@@ -64,7 +64,5 @@ namespace Obsalin
             var context = await coreWebView2.CreateDevToolsContextAsync();
             return await context.QuerySelectorAsync("html");
         }
-
-        public static Task<string> OuterHTMLAsync(this HtmlElement element) => element.GetOuterHtmlAsync();
     }
 }
