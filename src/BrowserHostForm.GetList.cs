@@ -19,7 +19,7 @@ namespace Obsalin
             {
                 step = 1;
                 Session.LastProcess = Module1.SERT("⾡⾃⾒⾪⾏⾕⾒", 2131439590);
-                LstStr.Clear();
+                OuterHtmls.Clear();
                 if (IsDevelopment) App.IsiListKode(ToolId, 301, S.E("66#7"), S.E("66餥364釪#664釬585"));
                 string selItems = App.ProsesCode(ToolId, S.E("64釩73033"));
                 step = 2;
@@ -33,7 +33,7 @@ namespace Obsalin
                         string OuterHtml = await CurrentElement.GetOuterHtmlAsync();
                         if (!string.IsNullOrEmpty(OuterHtml))
                         {
-                            LstStr.Add(OuterHtml);
+                            OuterHtmls.Add(OuterHtml);
                             Results.Add(CurrentElement);
                         }
                     }
@@ -50,7 +50,7 @@ namespace Obsalin
                     step = 5;
                     if (Session.Targets.Count >= Session.TargetLimit) break;
                     step = 6;
-                    string Contact = ""; var RawHtml = LstStr[Index];
+                    string Contact = ""; var RawHtml = OuterHtmls[Index];
                     var Document = Parser.ParseDocument(RawHtml);
                     step = 7;
                     var TagElements = Document.GetElementsByTagName(Module1.SERT("놺", 436384219));

@@ -41,7 +41,7 @@ namespace Obsalin
         WebView2DevToolsContext Driver;
         bool IsLastSessionNotCompleted = false;
         DateTime LastUpdateSession = DateTime.Now;
-        List<string> LstStr = new List<string>();
+        List<string> OuterHtmls = new List<string>();
         readonly HtmlParser Parser = new HtmlParser();
 
         readonly TimerEx timerSaveSetting = new TimerEx { Interval = 30000, Enabled = false };
